@@ -1,16 +1,9 @@
 using ExcelX.ExcelLib;
-using Labs.Controls;
 using Labs.Filtering;
 using Microsoft.Win32;
 using ReflectionStudio.Components.UserControls;
-using ReflectionStudio.Core.Collections;
-using ReflectionStudio.Core.Controls.Pagination;
 using ReflectionStudio.Core.Events;
 using ReflectionStudio.Core.Helpers;
-using ReflectionStudio.Core.Logging;
-using ReflectionStudio.Core.Structures.SearchOptions;
-using ReflectionStudio.Core.Utilities;
-using RKLib.ExportData;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -24,9 +17,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Xps.Packaging;
 using WPFExcelReport;
-using PatternOmatic.WPFControls.Documents;
 using ReflectionStudio.Core.Database;
-using ReflectionStudio.Utilities.Reporting;
 using System.Diagnostics.CodeAnalysis;
 
 namespace WPFExcelReport
@@ -55,6 +46,7 @@ namespace WPFExcelReport
 
         bool flagRegenerateLastMonthData = false;
         ExcelAgent m_exAgent;
+        private DatePicker dateChooser;
 
         #endregion 变量
 

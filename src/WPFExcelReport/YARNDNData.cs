@@ -10,9 +10,6 @@ using System.Data.OracleClient;
 using System.IO.Packaging;
 using System.Xml.Serialization;
 using ReflectionStudio.Core.Database;
-using ReflectionStudio.Core.Utilities;
-using ReflectionStudio.Core.Logging;
-using ReflectionStudio.Utilities.Reporting;
 
 
 namespace WPFExcelReport

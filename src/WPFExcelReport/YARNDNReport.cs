@@ -8,7 +8,6 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Collections;
 using System.Collections.Generic;
-using PatternOmatic.WPFControls.Documents;
 using System.Windows;
 using ReflectionStudio.Core.Events;
 
