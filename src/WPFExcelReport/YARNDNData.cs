@@ -83,6 +83,7 @@ namespace WPFExcelReport
             catch (Exception err)
             {
                 Tracer.Error(err.StackTrace, err);
+                throw;
             }
             return setResultA;
         }
@@ -105,6 +106,7 @@ namespace WPFExcelReport
             catch (Exception err)
             {
                 Tracer.Error(ABPOS + err.StackTrace, err);
+                EventDispatcher.Instance.RaiseStatus("查询失败：" + err.Message);
             }
             return setResult;
         }

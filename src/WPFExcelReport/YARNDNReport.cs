@@ -130,7 +130,7 @@ namespace WPFExcelReport
             exAgent.Company = this.strCompany;
             exAgent.strExcelFile = this.strExcelFile;
 
-			string NewDate = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() +System.DateTime.Now.Day.ToString();
+			string NewDate = System.DateTime.Now.ToString("yyyyMMdd");
             FileName = "Warehouse\\发纱单" + NewDate + @".xls";
 
             sheetName = this.ABPAUFFKRS + "-" + this.ABPAUFFLFD + "-" + this.ABPAUFFPOS;

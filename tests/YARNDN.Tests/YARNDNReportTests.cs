@@ -51,8 +51,7 @@ namespace WPFExcelReport.Tests
 
         private static HSSFWorkbook DayFile()
         {
-            DateTime now = DateTime.Now;
-            using (FileStream stream = File.OpenRead("Warehouse\\发纱单" + now.Year + now.Month + now.Day + ".xls"))
+            using (FileStream stream = File.OpenRead("Warehouse\\发纱单" + DateTime.Now.ToString("yyyyMMdd") + ".xls"))
             {
                 return new HSSFWorkbook(stream);
             }
