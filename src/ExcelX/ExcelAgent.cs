@@ -54,7 +54,7 @@ namespace ExcelX.ExcelLib
             cell.SetCellValue(value);
         }
 
-        public object GetCellValue(int row, int column)
+        private string GetCellValue(int row, int column)
         {
             ICell cell = sheet.GetRow(row - 1)?.GetCell(column - 1);
             return cell == null ? "" : cell.ToString();

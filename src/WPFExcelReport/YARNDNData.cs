@@ -23,11 +23,8 @@ namespace WPFExcelReport
 
         public DataSet GetRawData(DataRow dwABPOS)
         {
-            DataSet setResult = new DataSet();
-            DataSet setResultX = new DataSet();
             DataSet setResultY = new DataSet();
             DataSet setResultA = new DataSet();
-            DataTable dtResultX = null;
 
 
 
@@ -48,9 +45,7 @@ namespace WPFExcelReport
                 setResultY = Connect2Proxy(oraGetData);
                 if (setResultY.Tables.Count > 0)
                 {
-                                        
-                    dtResultX = setResultY.Tables[0];
-                    dtResultX.TableName = "YARNDN";
+                    setResultY.Tables[0].TableName = "YARNDN";
 
                     foreach (DataRow drX in setResultY.Tables["YARNDN"].Rows)
                     {
@@ -90,15 +85,11 @@ namespace WPFExcelReport
 
         public DataSet BuildGBBEW(DataRow dwUI)
         {
-            string resMsg = "查询完成";
             DataSet setResult = new DataSet();
-            DataSet setResultA = new DataSet();
             try
             {
                 EventDispatcher.Instance.RaiseStatus("查询开始");
-                setResultA = GetRawData(dwUI);
-
-                setResult.Merge(setResultA);
+                setResult.Merge(GetRawData(dwUI));
 
                 EventDispatcher.Instance.RaiseStatus("查询完成", StatusEventType.Completed);
 

@@ -93,9 +93,7 @@ namespace WPFExcelReport
         {
             try
             {
-                int x = 0;
-
-                object RID = exAgent.GetCellValue(1, 1);
+                string RID;
 
                 int y = 5;
                 int yEnd = 26;
@@ -104,9 +102,8 @@ namespace WPFExcelReport
                 for (int i = y; i <= yEnd; i++)
                 {
                     RID = exAgent.GetRangeValue(i, i, cmpQty, yQty).Trim();
-                    if (((string)RID != "0"))
+                    if (RID != "0")
                     {
-                        x++;
                         exAgent.HideRows(i, cmpQty, i, yQty);                   
                     }
                 }
