@@ -118,9 +118,9 @@ namespace WPFExcelReport
 
                 string FKRS, FLFD, FPOS;
 
-                FKRS = this.txtFKRS.Text.ToString();
-                FLFD = m_Data.Right("000000" + (this.txtFLFD.Text.ToString()), 6);
-                FPOS = m_Data.Right("000" + (this.txtFPOS.Text.ToString()), 3);
+                FKRS = this.txtFKRS.Text;
+                FLFD = m_Data.Right("000000" + this.txtFLFD.Text, 6);
+                FPOS = m_Data.Right("000" + this.txtFPOS.Text, 3);
 
                 dwUI["FKRS"] = FKRS;
                 dwUI["FLFD"] = FLFD;
@@ -162,9 +162,6 @@ namespace WPFExcelReport
             DataRowView drv = null;
             try
             {
-                ItemsControl itemsControl = sender as ItemsControl;
-                ICollectionView view = CollectionViewSource.GetDefaultView(itemsControl.ItemsSource);
-
                 if (e.AddedItems.Count > 0)
                 {
                     drv = e.AddedItems[0] as DataRowView;
@@ -194,11 +191,9 @@ namespace WPFExcelReport
 
         public void GenerateReport(string PrintType)
         {
-            Process[] places = Process.GetProcessesByName("EXCEL");
- 
-            dicParamater["ABPAUFKRS"] = this.txtFKRS.Text.ToString();
-            dicParamater["ABPAUFLFD"] = this.txtFLFD.Text.ToString();
-            dicParamater["ABPAUFPOS"] = this.txtFPOS.Text.ToString();
+            dicParamater["ABPAUFKRS"] = this.txtFKRS.Text;
+            dicParamater["ABPAUFLFD"] = this.txtFLFD.Text;
+            dicParamater["ABPAUFPOS"] = this.txtFPOS.Text;
 
             using (new LongOperation(this, "读取符合条件的记录"))
             {
@@ -221,7 +216,6 @@ namespace WPFExcelReport
 
         private void txt_KeyDown(object sender, KeyEventArgs e)
         {
-            TextBox txt = sender as TextBox;
         }
 
         private void btnRegenerateLastInv_Click(object sender, RoutedEventArgs e)
